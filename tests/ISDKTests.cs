@@ -211,6 +211,11 @@ public class ISDKTests : IDisposable
 
 		Run(() => sdk.RequestAppInfo("9999"));
 		Assert.Equal(new[] { "PMT_APP_INFO 404" }, m_Answers);
+
+		// no answer reaches a callback once it is unregistered
+		ISDKCallback.UnregisterRespondCallback(OnRespond);
+		Run(sdk.RefreshAppList);
+		Assert.Empty(m_Answers);
 	}
 
 	[Fact]
