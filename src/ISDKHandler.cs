@@ -273,7 +273,7 @@ namespace IVR
 		{
 			if (m_RespondData.ContainsKey(key))
 			{
-				return m_RespondData[key].ToString();
+				return m_RespondData[key]?.ToString();
 			}
 			Debug.LogError("The respond data do not have key : " + key);
 			return null;
@@ -285,10 +285,10 @@ namespace IVR
 			int result = -1;
 			if (m_RespondData.ContainsKey(key))
 			{
-				if(!int.TryParse(m_RespondData[key].ToString(), out result)){
+				if(!int.TryParse(m_RespondData[key]?.ToString(), out result)){
 					Debug.LogWarning("Key ["+key+"] is not an Integer! Try long type!");
 					long result_l = -1;
-					if(long.TryParse(m_RespondData[key].ToString(), out result_l)){
+					if(long.TryParse(m_RespondData[key]?.ToString(), out result_l)){
 						Debug.LogWarning("Turn long number ["+result_l+"] to int number!");
 						result = (int)result_l;
 					}

@@ -126,6 +126,8 @@ namespace IVR
 				{
 					// Release busy flag
 					bBusy = false;
+					// Stop the request and free its connection
+					postRequest.Dispose();
 
 					// Callback to alert of the respond code (success or failed)
 					ISDKCallback.DoCallback(eType, (ISDKHandler.SERVER_INTERNAL_ERROR_CODE));
@@ -148,6 +150,7 @@ namespace IVR
 			{
 				yield return handler.RespondHandler(eType, postRequest.text, postRequest.responseHeaders);
 			}
+			postRequest.Dispose();
 			
 			// Allow respond information to be updated after hadling before callback to alert of a successful transaction
 			yield return null;

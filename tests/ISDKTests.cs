@@ -153,6 +153,12 @@ public class ISDKTests : IDisposable
 		Assert.True(restored.IsLogin);
 		Assert.Equal(new[] { "alice", "alice-pw", sdk.Property.Cookie, "2088000000000001" },
 			new[] { restored.Username, restored.Password, restored.Cookie, restored.UserInfo.AlipayUserID });
+
+		// a user with no photo, which the server sends as null
+		sdk = StartWithServer();
+		Run(() => sdk.DoLogin("bob", "bob-pw"));
+		Assert.Equal(new[] { "PMT_LOGIN 200", "PMT_PAYINFO 200" }, m_Answers);
+		Assert.Equal(new[] { "Bob", null }, new[] { sdk.Property.UserInfo.Name, sdk.Property.UserInfo.Photo });
 	}
 
 	[Theory]

@@ -162,7 +162,7 @@ public static class StoreServer
 	{
 		foreach (string field in fields)
 		{
-			target[field] = source[field].DeepClone();
+			target[field] = source[field]?.DeepClone();
 		}
 		return target;
 	}

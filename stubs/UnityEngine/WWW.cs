@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -43,12 +44,13 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A POST request running in the background
+	/// A POST request running in the background; Dispose stops it
 	/// </summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		private static HttpClient m_Client = new HttpClient(new HttpClientHandler { UseCookies = false });
 		private volatile bool m_Done;
+		private CancellationTokenSource m_Cancel = new CancellationTokenSource();
 
 		public string text;
 		public string error;
@@ -80,8 +82,8 @@ namespace UnityEngine
 						request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
 					}
 				}
-				HttpResponseMessage response = await m_Client.SendAsync(request);
-				text = await response.Content.ReadAsStringAsync();
+				using HttpResponseMessage response = await m_Client.SendAsync(request, m_Cancel.Token);
+				text = await response.Content.ReadAsStringAsync(m_Cancel.Token);
 				foreach (KeyValuePair<string, IEnumerable<string>> header in response.Headers)
 				{
 					responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
@@ -96,6 +98,11 @@ namespace UnityEngine
 				error = e.Message;
 			}
 			m_Done = true;
+		}
+
+		public void Dispose()
+		{
+			m_Cancel.Cancel();
 		}
 	}
 }
