@@ -51,24 +51,24 @@ namespace IVR
 			//the instance of ISDK java class in android
 			adapter=new AndroidJavaObject("com.nortavio.vr.isdk.ISDKPropertyAdapter",activity);
 			//get saved values
-			if(adapter.Interface_javaobjcall<bool>("InitISDK")){
+			if(adapter.Call<bool>("InitISDK")){
 				//login
 				property.IsLogin = true;
 				
 				//update user info from database
-				property.ColumnID = adapter.Interface_javaobjcall<string>("GetUser",(int)USER_INDEX.USER_ID);
-				property.Username = adapter.Interface_javaobjcall<string>("GetUser",(int)USER_INDEX.USERNAME);
-				property.Password = adapter.Interface_javaobjcall<string>("GetUser",(int)USER_INDEX.PASSWORD);
-				property.Cookie = adapter.Interface_javaobjcall<string>("GetUser",(int)USER_INDEX.COOKIE);
+				property.ColumnID = adapter.Call<string>("GetUser",(int)USER_INDEX.USER_ID);
+				property.Username = adapter.Call<string>("GetUser",(int)USER_INDEX.USERNAME);
+				property.Password = adapter.Call<string>("GetUser",(int)USER_INDEX.PASSWORD);
+				property.Cookie = adapter.Call<string>("GetUser",(int)USER_INDEX.COOKIE);
 				
-				property.UserInfo.Mobile = adapter.Interface_javaobjcall<string>("GetInfo",(int)INFO_INDEX.MOBILE);
-				property.UserInfo.Email = adapter.Interface_javaobjcall<string>("GetInfo",(int)INFO_INDEX.EMAIL);
-				property.UserInfo.Name = adapter.Interface_javaobjcall<string>("GetInfo",(int)INFO_INDEX.NAME);
-				property.UserInfo.UserID = adapter.Interface_javaobjcall<string>("GetInfo",(int)INFO_INDEX.USER_ID);
-				property.UserInfo.Photo = adapter.Interface_javaobjcall<string>("GetInfo",(int)INFO_INDEX.PHOTO);
-				property.UserInfo.BigPhoto = adapter.Interface_javaobjcall<string>("GetInfo",(int)INFO_INDEX.BIG_PHOTO);
-				property.UserInfo.Address = adapter.Interface_javaobjcall<string>("GetInfo",(int)INFO_INDEX.ADDRESS);
-				property.UserInfo.AlipayUserID = adapter.Interface_javaobjcall<string>("GetInfo",(int)INFO_INDEX.PAYINFO);
+				property.UserInfo.Mobile = adapter.Call<string>("GetInfo",(int)INFO_INDEX.MOBILE);
+				property.UserInfo.Email = adapter.Call<string>("GetInfo",(int)INFO_INDEX.EMAIL);
+				property.UserInfo.Name = adapter.Call<string>("GetInfo",(int)INFO_INDEX.NAME);
+				property.UserInfo.UserID = adapter.Call<string>("GetInfo",(int)INFO_INDEX.USER_ID);
+				property.UserInfo.Photo = adapter.Call<string>("GetInfo",(int)INFO_INDEX.PHOTO);
+				property.UserInfo.BigPhoto = adapter.Call<string>("GetInfo",(int)INFO_INDEX.BIG_PHOTO);
+				property.UserInfo.Address = adapter.Call<string>("GetInfo",(int)INFO_INDEX.ADDRESS);
+				property.UserInfo.AlipayUserID = adapter.Call<string>("GetInfo",(int)INFO_INDEX.PAYINFO);
 			}
 		}
 		
@@ -84,7 +84,7 @@ namespace IVR
 			if(string.IsNullOrEmpty(property.ColumnID))
 			{
 				string[] profile={property.Username,property.Password,property.Cookie};
-				int columid=adapter.Interface_javaobjcall<int>("SetUser",(object[])profile);
+				int columid=adapter.Call<int>("SetUser",(object[])profile);
 				if(columid>0){
 					property.ColumnID=columid.ToString();
 					string[] info={property.ColumnID,
@@ -97,7 +97,7 @@ namespace IVR
 								   property.UserInfo.Address,
 								   property.UserInfo.AlipayUserID
 								   };
-					if(adapter.Interface_javaobjcall<int>("SetInfo",(object[])info)!=columid){
+					if(adapter.Call<int>("SetInfo",(object[])info)!=columid){
 						Debug.LogWarning("Could not save user info!");
 					}
 				}else{
@@ -105,7 +105,7 @@ namespace IVR
 					return;
 				}
 			}else{
-				if(!adapter.Interface_javaobjcall<bool>("UpdateCookie",property.Cookie)){
+				if(!adapter.Call<bool>("UpdateCookie",property.Cookie)){
 					Debug.LogWarning("Could not update user cookie!");
 				}
 				string[] info={property.UserInfo.Mobile,
@@ -117,7 +117,7 @@ namespace IVR
 							   property.UserInfo.Address,
 							   property.UserInfo.AlipayUserID
 							   };
-				if(!adapter.Interface_javaobjcall<bool>("UpdateInfo",(object[])info)){
+				if(!adapter.Call<bool>("UpdateInfo",(object[])info)){
 					Debug.LogWarning("Could not update user info!");
 				}
 			}
@@ -130,7 +130,7 @@ namespace IVR
 		/// </summary>
 		public static void DeleteUser()
 		{
-			if(!adapter.Interface_javaobjcall<bool>("DeleteUser")){
+			if(!adapter.Call<bool>("DeleteUser")){
 				Debug.LogError("can't delate user login info!");
 			}
 		}
@@ -145,7 +145,7 @@ namespace IVR
 		/// </returns>
 		public static string GetDeviceID()
 		{
-			string deviceUniqueIdentifier=adapter.Interface_javaobjcall<string>("getDeviceID");
+			string deviceUniqueIdentifier=adapter.Call<string>("getDeviceID");
 			if(string.IsNullOrEmpty(deviceUniqueIdentifier)){
 				deviceUniqueIdentifier=SystemInfo.deviceUniqueIdentifier;
 			}

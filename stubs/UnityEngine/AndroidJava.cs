@@ -24,7 +24,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Calls the named method of the instance
 		/// </summary>
-		public T Interface_javaobjcall<T>(string methodName, params object[] args)
+		public T Call<T>(string methodName, params object[] args)
 		{
 			return (T)m_Object.GetType().GetMethod(methodName).Invoke(m_Object, Unwrap(args));
 		}
