@@ -84,7 +84,7 @@ namespace IVR
 			if(string.IsNullOrEmpty(property.ColumnID))
 			{
 				string[] profile={property.Username,property.Password,property.Cookie};
-				int columid=adapter.Call<int>("SetUser",(object[])profile);
+				int columid=adapter.Call<int>("SetUser",profile);
 				if(columid>0){
 					property.ColumnID=columid.ToString();
 					string[] info={property.ColumnID,
@@ -97,7 +97,7 @@ namespace IVR
 								   property.UserInfo.Address,
 								   property.UserInfo.AlipayUserID
 								   };
-					if(adapter.Call<int>("SetInfo",(object[])info)!=columid){
+					if(adapter.Call<int>("SetInfo",info)!=columid){
 						Debug.LogWarning("Could not save user info!");
 					}
 				}else{
@@ -117,7 +117,7 @@ namespace IVR
 							   property.UserInfo.Address,
 							   property.UserInfo.AlipayUserID
 							   };
-				if(!adapter.Call<bool>("UpdateInfo",(object[])info)){
+				if(!adapter.Call<bool>("UpdateInfo",info)){
 					Debug.LogWarning("Could not update user info!");
 				}
 			}

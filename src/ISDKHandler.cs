@@ -71,7 +71,7 @@ namespace IVR
 			new Thread(new ThreadStart(Parse)).Start();
 
 			while(bParse) yield return null;
-			m_RespondData = result as Dictionary<string, object>;
+			m_RespondData = result;
 			// Check if jsoning succeeded
 			if (null == m_RespondData)
 			{
